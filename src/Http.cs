@@ -1,0 +1,440 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.AspNetCore.Http;
+
+namespace Ellelor.Halide
+{
+    /// <summary>
+    /// Various extension methods that assist with various HTTP-related operations.
+    /// </summary>
+    public static class Http
+    {
+        /// <summary>
+        /// Return the URL portion of a URL provided by a implicit Http.Context.Current. object. The URL is what appears before the ? in the request. If you need
+        /// the whole thing with parameters, use Http.Context.Current.Request.Url instead.
+        /// </summary>
+        /// <param name="url"></param>
+        /// <returns></returns>
+        public static string RemoveQueryString(this string url)
+        {
+            string file = url;
+
+            // A '?' at index 0 is not treated as a separator, so "?a=1" comes back unchanged.
+            if (url.HasValue() && url.IndexOf("?") > 0)
+            {
+                file = url.Substring(0, url.IndexOf("?"));
+            }
+
+            return file;
+        }
+
+
+        /// <summary>
+        /// Return a URL's query string, if present.
+        /// </summary>
+        /// <param name="url"></param>
+        /// <param name="includePrefix"></param>
+        /// <returns></returns>
+        public static string QueryString(this string url, bool includePrefix = true)
+        {
+            // A null url throws here. The result keeps the '?' unless includePrefix is false.
+            if (url.Contains("?"))
+            {
+                return url.Substring(url.IndexOf("?") + (includePrefix ? 0 : 1));
+            }
+            else
+            {
+                return "";
+            }
+        }
+
+
+        /// <summary>
+        /// Return the URL parameters portion of a URL provided by a implicit Http.Context.Current. object. The URL parameters is what appears after the ? in the request. Set
+        /// includePrefix to true to include the ? with the parameter string.
+        /// </summary>
+        /// <param name="ctx"></param>
+        /// <param name="includePrefix"></param>
+        /// <returns></returns>
+        public static string GetUrlParams(this HttpContext ctx, bool includePrefix)
+        {
+            string urlParameters = "";
+
+            if (ctx.Request.QueryString.ToString().Length > 0)
+            {
+                urlParameters = ctx.Request.QueryString.ToString();
+            }
+
+            // The ASP.NET Core QueryString value already starts with "?" when it is not empty, so
+            // this adds one only in unusual cases.
+            if (includePrefix && urlParameters.HasValue() && !urlParameters.StartsWith("?"))
+            {
+                urlParameters = "?" + urlParameters;
+            }
+
+            return urlParameters;
+        }
+
+
+        /// <summary>
+        /// Add a ? character to URL Parameter Lists that don't have them. Leave them unchanged otherwise.
+        /// </summary>
+        /// <param name="urlParams"></param>
+        /// <returns></returns>
+        public static string AddUrlParamPrefix(this string urlParams)
+        {
+            var urlParameters = urlParams;
+
+            if (urlParameters.HasValue() && !urlParameters.StartsWith("?"))
+            {
+                urlParameters = "?" + urlParameters;
+            }
+
+            return urlParameters;
+        }
+
+
+        /// <summary>
+        /// Return the URL parameters portion of a URL provided by a implicit Http.Context.Current. object. The URL parameters is what appears after the ? in the request.
+        /// </summary>
+        /// <param name="ctx"></param>
+        /// <returns></returns>
+        public static string GetUrlParams(this HttpContext ctx)
+        {
+            // The result keeps the leading "?" from Request.QueryString, so the first parameter
+            // begins with "?". The DeleteUrlParameter and SetUrlParameterValue overloads for a
+            // context therefore never match that first name.
+            return GetUrlParams(ctx, false);
+        }
+
+
+        /// <summary>
+        /// Removes the parameter and value from a URL parameter string (or uses an implicit URL).
+        /// </summary>
+        /// <param name="urlParameterString"></param>
+        /// <param name="urlParam"></param>
+        /// <returns></returns>
+        public static string DeleteUrlParameter(this string urlParameterString, string urlParam)
+        {
+            var url = urlParameterString;
+            var t = "";
+
+            if (url.Length > 0)
+            {
+                string[] pis = url.Split('&');
+
+                for (int i = 0; i < pis.Length; i++)
+                {
+                    // Parameter names are matched by an exact, case-sensitive "name=" prefix; a
+                    // bare "name" with no '=' is kept.
+                    if (!pis[i].StartsWith(urlParam + "="))
+                    {
+                        t += "&" + pis[i];
+                    }
+                }
+
+                t = t.TrimStart('&');
+            }
+
+            return t;
+        }
+
+
+        /// <summary>
+        /// Removes the parameter and value from a URL parameter string (or uses an implicit URL).
+        /// </summary>
+        /// <param name="ctx"></param>
+        /// <param name="urlParam"></param>
+        /// <returns></returns>
+        public static string DeleteUrlParameter(this HttpContext ctx, string urlParam)
+        {
+            return DeleteUrlParameter(ctx.GetUrlParams(), urlParam);
+        }
+
+
+        /// <summary>
+        /// Adds a parameter and value to a URL parameter string (or uses an implicit URL).
+        /// </summary>
+        /// <param name="urlParameterString"></param>
+        /// <param name="urlParam"></param>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static string SetUrlParameterValue(this string urlParameterString, string urlParam, string value)
+        {
+            var url = urlParameterString;
+            var t = "";
+
+            if (url.Length > 0)
+            {
+                string[] pis = url.Split('&');
+                bool found = false;
+
+                for (int i = 0; i < pis.Length; i++)
+                {
+                    // Only the first match is replaced; later duplicates are kept unchanged.
+                    if (pis[i].StartsWith(urlParam + "=") && !found)
+                    {
+                        found = true;
+                        // UrlEncode leaves apostrophes unencoded, so they are encoded by hand to
+                        // keep the value safe inside quoted HTML attributes.
+                        pis[i] = urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+                    }
+
+                    t += "&" + pis[i];
+                }
+
+                if (!found)
+                {
+                    t += "&" + urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+                }
+
+                t = t.TrimStart('&');
+            }
+            else
+            {
+                t = urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+            }
+            
+            return t;
+        }
+
+
+        /// <summary>
+        /// Adds a parameter and value to a URL parameter string (or uses an implicit URL).
+        /// </summary>
+        /// <param name="ctx"></param>
+        /// <param name="urlParam"></param>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static string SetUrlParameterValue(this HttpContext ctx, string urlParam, string value)
+        {
+            return SetUrlParameterValue(ctx.GetUrlParams(), urlParam, value);
+        }
+
+
+        /// <summary>
+        /// Add a parameter and value to a URL string.
+        /// </summary>
+        /// <param name="URL"></param>
+        /// <param name="parameter"></param>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static string AddUrlParameter(this string URL, string parameter, string value)
+        {
+            string url = URL;
+
+            if (URL.Contains("?"))
+            {
+                // A URL that ends with a lone "?" is returned unchanged and gets no parameter.
+                if (URL.LastIndexOf("?") < URL.Length - 1)
+                {
+                    // Strings.Left and Right split at the '?' given; their exact split rule is
+                    // defined in the Strings class.
+                    var urlP = Strings.Right(URL, "?");
+                    url = Strings.Left(URL, "?");
+
+                    urlP = urlP.SetUrlParameterValue(parameter, value);
+                    url += "?" + urlP;
+                }
+            }
+            else
+            {
+                url += "?" + parameter + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+            }
+
+            return url;
+        }
+
+
+        /// <summary>
+        /// Remove a parameter in a URL string.
+        /// </summary>
+        /// <param name="URL"></param>
+        /// <param name="parameter"></param>
+        /// <returns></returns>
+        public static string RemoveUrlParameter(this string URL, string parameter)
+        {
+            string url = URL;
+
+            if (URL.Contains("?"))
+            {
+                var urlP = Strings.Right(URL, "?");
+                url = Strings.Left(URL, "?");
+
+                urlP = urlP.DeleteUrlParameter(parameter);
+                url += urlP.HasValue() ? "?" + urlP : "";
+            }
+
+            return url;
+        }
+
+
+        /// <summary>
+        /// Generate a HREF for a static file, including a cache buster value.
+        /// </summary>
+        /// <param name="contentPath"></param>
+        /// <param name="urlParam"></param>
+        /// <returns></returns>
+        public static string StaticFile(string contentPath, HttpContext ctx, ICacheService CacheService, bool minify = false, string urlParam = "_hcb")
+        {
+            string file = contentPath.RemoveQueryString();
+            string fileSize = Storage.MakeCacheBuster(file, ctx, "");
+            // If the path already has a query the buster is added with '&', otherwise with '?'.
+            // For example "a.js?v=1" becomes "a.js?v=1&_hcb=<buster>".
+            string urlParams = contentPath.QueryString().AddUrlParamPrefix() + (contentPath.QueryString().Contains("?") ? "&" : "?") + urlParam + "=" + fileSize;
+
+            if (minify && (file.EndsWith(".js") || file.EndsWith(".css")))
+            {
+                // The cache key stores the buster of the last minified source, which is used to
+                // tell whether the generated file is stale.
+                string key = Storage.ConvertFilePathToKey(file);
+                string minFile;
+                if (file.Contains("/"))
+                {
+                    // The generated file sits next to its source; "/js/app.js" becomes
+                    // "/js/_halide.generated.min_app.js".
+                    minFile = file.Substring(0, file.LastIndexOf("/") + 1) + "_halide.generated." + (minify ? "min_" : "") + file.Substring(file.LastIndexOf("/") + 1);
+                }
+                else
+                {
+                    minFile = "_halide.generated." + (minify ? "min_" : "") + file;
+                }
+
+                bool isNew = true;
+
+                // File was previously minified from the current version
+                if (Storage.WebFileExists(minFile, ctx, false) && CacheService.Exists(key) && CacheService.Value<string>(key) == fileSize)
+                {
+                    isNew = false;
+                    file = minFile;
+                }
+
+                // Create new minified file
+                if (isNew)
+                {
+                    if (Storage.WebFileExists(minFile, ctx, false))
+                    {
+                        // A stale copy is deleted before the new write.
+                        System.IO.File.Delete(Storage.MapPath(minFile, ctx, false));
+                    }
+
+                    // Get current file content
+                    var content = "";
+                    if (file.EndsWith(".js"))
+                    {
+                        var js = System.IO.File.ReadAllText(Storage.MapPath(file, ctx, false));
+                        content = NUglify.Uglify.Js(js, new NUglify.JavaScript.CodeSettings { OutputMode = NUglify.OutputMode.SingleLine }).Code;
+                    }
+
+                    if (file.EndsWith(".css"))
+                    {
+                        var css = System.IO.File.ReadAllText(Storage.MapPath(file, ctx, false));
+                        content = NUglify.Uglify.Css(css, new NUglify.Css.CssSettings { OutputMode = NUglify.OutputMode.SingleLine }).Code;
+                    }
+
+                    // Write minified file
+                    try
+                    {
+                        Storage.WriteWebFile(minFile, content, ctx, false);
+                        CacheService.AddPermanent(key, fileSize);
+                        file = minFile;
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+
+            // The query string is built from the source file, so the minified link carries the
+            // source's cache buster.
+            return file + urlParams;
+        }
+
+
+        /// <summary>
+        /// Returns true if the URL has the parameter and false if it doesn't. Supply either a URL or a URL Parameter List as a parameter. If a URL
+        /// is provided, the method assumes the URL Parameter List is the string after the question mark.
+        /// </summary>
+        /// <param name="urlOrQueryString"></param>
+        /// <param name="param"></param>
+        /// <returns></returns>
+        public static bool HasUrlParameter(this string urlOrQueryString, string param = "")
+        {
+            var found = false;
+
+            if (urlOrQueryString.HasValue() && param.HasValue())
+            {
+                // Strip away everything but the URL params
+                string u = urlOrQueryString.StartsWith("?") ? urlOrQueryString.TrimStart('?') :
+                    urlOrQueryString.Contains("?") ? urlOrQueryString.QueryString(false) :
+                    urlOrQueryString;
+
+                if (u.HasValue())
+                {
+                    var ps = u.Split('&', StringSplitOptions.RemoveEmptyEntries);
+
+                    for (int i = 0; i < ps.Length; i++)
+                    {
+                        if (ps[i].StartsWith(param + "="))
+                        {
+                            found = true;
+                            // Setting i past the end stops the loop at the first match.
+                            i = ps.Length;
+                        }
+                    }
+                }
+            }
+
+            return found;
+        }
+
+
+        /// <summary>
+        /// Returns true if the URL has the parameter and value, and false if it doesn't. Supply either a URL or a URL Parameter List as a parameter. If a URL
+        /// is provided, the method assumes the URL Parameter List is the string after the question mark.
+        /// </summary>
+        /// <param name="urlOrQueryString"></param>
+        /// <param name="param"></param>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public static bool HasUrlParameterValue(this string urlOrQueryString, string param = "", string value = "")
+        {
+            var found = false;
+
+            if (urlOrQueryString.HasValue() && param.HasValue() && value.HasValue())
+            {
+                // Strip away everything but the URL params
+                string u = urlOrQueryString.StartsWith("?") ? urlOrQueryString.TrimStart('?') :
+                    urlOrQueryString.Contains("?") ? urlOrQueryString.QueryString(false) :
+                    urlOrQueryString;
+
+                if (u.HasValue())
+                {
+                    var ps = u.Split('&', StringSplitOptions.RemoveEmptyEntries);
+
+                    for (int i = 0; i < ps.Length; i++)
+                    {
+                        if (ps[i].StartsWith(param + "="))
+                        {
+                            // Splitting on every '=' means a value that contains '=' gives more
+                            // than two parts and never matches. An empty value is always treated
+                            // as absent.
+                            var pv = ps[i].Split('=', StringSplitOptions.RemoveEmptyEntries);
+
+                            if (pv != null && pv.Length == 2 && pv[1] == value)
+                            {
+                                found = true;
+                            }
+
+                            // Only the first parameter with this name is checked; later duplicates
+                            // are ignored.
+                            i = ps.Length;
+                        }
+                    }
+                }
+            }
+
+            return found;
+        }
+    }
+}
