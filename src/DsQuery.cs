@@ -60,9 +60,8 @@ namespace Ellelor.Halide
                 // so a second read with no new calls returns the same clause.
                 if (_query.HasValue())
                 {
-                    // Text appended after a read replaces the earlier clause instead of being
-                    // added to it; build the whole clause before reading it once.
-                    whereClause = _query;
+                    // Text appended after a read is added to the earlier clause.
+                    whereClause += _query;
                     _query = "";
                 }
 
@@ -112,16 +111,17 @@ namespace Ellelor.Halide
             // the following comparison attaches to whatever text came before.
             if (propertyName.HasValue() && propertyName.All(c => char.IsLetterOrDigit(c) || c == '_'))
             {
-                // A repeated name keeps its first data type and does not become the current item,
-                // so later values are formatted by the previous field's type.
+                // A repeated name keeps its first data type and its one join, and becomes the
+                // current item again.
                 if (Fields.Where(f => f.PropertyName == propertyName).Count() < 1)
                 {
                     // The type is lower-cased here because ProcessValue and the joined table name
                     // both compare against lower-case names.
                     var queryItem = new DsQueryItem { PropertyName = propertyName, DataType = table.ToLower() };
                     Fields.Add(queryItem);
-                    _queryItem = queryItem;
                 }
+
+                _queryItem = Fields.First(f => f.PropertyName == propertyName);
 
                 success = true;
             }
@@ -164,7 +164,7 @@ namespace Ellelor.Halide
                     // This cast requires a real bool; any other type throws.
                     valueS = (bool)value ? "1" : "0";
                 }
-                else if (_queryItem.DataType == "int" || _queryItem.DataType == "decimal")
+                else if (_queryItem.DataType == "int" || _queryItem.DataType == "long" || _queryItem.DataType == "decimal" || _queryItem.DataType == "double")
                 {
                     // Invariant culture keeps the decimal point a dot on every server, so 3.5
                     // stays "3.5" and never becomes "3,5".
@@ -279,17 +279,16 @@ namespace Ellelor.Halide
 
         public DsQuery ParentIs(Guid? value)
         {
-            // A null argument gives "= NULL", which SQL never counts as true, so it matches no
-            // rows.
-            _query += "o.[fk_object_parent_id] = " + (value == null ? "NULL" : "'" + value.ToString().SqlSanitize() + "'");
+            // A null argument gives "IS NULL", since SQL never counts "= NULL" as true.
+            _query += "o.[fk_object_parent_id] " + (value == null ? "IS NULL" : "= '" + value.ToString().SqlSanitize() + "'");
 
             return this;
         }
 
         public DsQuery ParentIsNot(Guid? value)
         {
-            // A null argument gives "<> NULL", which likewise matches no rows.
-            _query += "o.[fk_object_parent_id] <> " + (value == null ? "NULL" : "'" + value.ToString().SqlSanitize() + "'");
+            // A null argument gives "IS NOT NULL" for the same reason.
+            _query += "o.[fk_object_parent_id] " + (value == null ? "IS NOT NULL" : "<> '" + value.ToString().SqlSanitize() + "'");
 
             return this;
         }

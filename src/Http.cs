@@ -19,8 +19,8 @@ namespace Ellelor.Halide
         {
             string file = url;
 
-            // A '?' at index 0 is not treated as a separator, so "?a=1" comes back unchanged.
-            if (url.HasValue() && url.IndexOf("?") > 0)
+            // A '?' at index 0 is the separator too, so "?a=1" gives "".
+            if (url.HasValue() && url.IndexOf("?") >= 0)
             {
                 file = url.Substring(0, url.IndexOf("?"));
             }
@@ -62,11 +62,11 @@ namespace Ellelor.Halide
 
             if (ctx.Request.QueryString.ToString().Length > 0)
             {
-                urlParameters = ctx.Request.QueryString.ToString();
+                urlParameters = ctx.Request.QueryString.ToString().Substring(1);
             }
 
-            // The ASP.NET Core QueryString value already starts with "?" when it is not empty, so
-            // this adds one only in unusual cases.
+            // The ASP.NET Core QueryString value starts with "?" when it is not empty; it is taken
+            // off above and put back here only when includePrefix is true.
             if (includePrefix && urlParameters.HasValue() && !urlParameters.StartsWith("?"))
             {
                 urlParameters = "?" + urlParameters;
@@ -101,9 +101,8 @@ namespace Ellelor.Halide
         /// <returns></returns>
         public static string GetUrlParams(this HttpContext ctx)
         {
-            // The result keeps the leading "?" from Request.QueryString, so the first parameter
-            // begins with "?". The DeleteUrlParameter and SetUrlParameterValue overloads for a
-            // context therefore never match that first name.
+            // The result has no leading "?", so the DeleteUrlParameter and SetUrlParameterValue
+            // overloads for a context match the first name too.
             return GetUrlParams(ctx, false);
         }
 
@@ -225,17 +224,13 @@ namespace Ellelor.Halide
 
             if (URL.Contains("?"))
             {
-                // A URL that ends with a lone "?" is returned unchanged and gets no parameter.
-                if (URL.LastIndexOf("?") < URL.Length - 1)
-                {
-                    // Strings.Left and Right split at the '?' given; their exact split rule is
-                    // defined in the Strings class.
-                    var urlP = Strings.Right(URL, "?");
-                    url = Strings.Left(URL, "?");
+                // Strings.Left and Right split at the first '?'; a URL that ends with a lone "?"
+                // gives an empty parameter string, which SetUrlParameterValue starts anew.
+                var urlP = Strings.Right(URL, "?");
+                url = Strings.Left(URL, "?");
 
-                    urlP = urlP.SetUrlParameterValue(parameter, value);
-                    url += "?" + urlP;
-                }
+                urlP = urlP.SetUrlParameterValue(parameter, value);
+                url += "?" + urlP;
             }
             else
             {

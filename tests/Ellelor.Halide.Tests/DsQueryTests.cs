@@ -50,6 +50,48 @@ namespace Ellelor.Halide.Tests
 
 
         [Fact]
+        public void ReadingWhereClauseKeepsItWhenMoreIsAdded()
+        {
+            var q = new DsQuery(new DataStore()).IntField("Age").EqualTo(3);
+            var first = q.WhereClause;
+
+            q.And().IsDeleted(false);
+
+            Assert.Equal("[Age__s].[int_value] = 3", first);
+            Assert.Equal("[Age__s].[int_value] = 3 AND o.[object_is_deleted] = 0", q.WhereClause);
+        }
+
+
+        [Fact]
+        public void FieldNamedAgainBecomesCurrentWithItsOneJoin()
+        {
+            var q = new DsQuery(new DataStore())
+                .TextField("Name").EqualTo("a").Or().IntField("Age").EqualTo(3).Or().TextField("Name").EqualTo("b");
+
+            Assert.Equal("[Name__s].[text_value] = 'a' OR [Age__s].[int_value] = 3 OR [Name__s].[text_value] = 'b'", q.WhereClause);
+            Assert.Equal(2, q.BuildFieldJoins(new List<string>()).Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+        }
+
+
+        [Fact]
+        public void LongAndDoubleValuesAreNumbers()
+        {
+            var q = new DsQuery(new DataStore()).LongField("Views").GreaterThan(100).And().DoubleField("Score").EqualTo(2.5);
+
+            Assert.Equal("[Views__s].[long_value] > 100 AND [Score__s].[double_value] = 2.5", q.WhereClause);
+        }
+
+
+        [Fact]
+        public void NullParentIsTestedWithIsNull()
+        {
+            var q = new DsQuery(new DataStore()).ParentIs(null).And().ParentIsNot(null);
+
+            Assert.Equal("o.[fk_object_parent_id] IS NULL AND o.[fk_object_parent_id] IS NOT NULL", q.WhereClause);
+        }
+
+
+        [Fact]
         public void RejectedFieldNameAddsNoTextOrJoin()
         {
             var q = new DsQuery(new DataStore()).TextField("a]; DROP").EqualTo("x");

@@ -37,12 +37,24 @@ namespace Ellelor.Halide.Tests
 
 
         [Fact]
+        public void QuestionMarkAtEitherEndIsTheSeparator()
+        {
+            Assert.Equal("", "?a=1".RemoveQueryString());
+            Assert.Equal("/p?a=1", "/p?".AddUrlParameter("a", "1"));
+        }
+
+
+        [Fact]
         public void WorksOnTheRequestQueryString()
         {
             var ctx = new DefaultHttpContext();
             ctx.Request.QueryString = new QueryString("?a=1&b=2");
 
+            Assert.Equal("a=1&b=2", ctx.GetUrlParams());
+            Assert.Equal("a=1&b=2", ctx.GetUrlParams(false));
             Assert.Equal("?a=1&b=2", ctx.GetUrlParams(true));
+            Assert.Equal("b=2", ctx.DeleteUrlParameter("a"));
+            Assert.Equal("a=9&b=2", ctx.SetUrlParameterValue("a", "9"));
         }
     }
 }
