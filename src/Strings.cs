@@ -1,3 +1,5 @@
+using System;
+
 namespace Ellelor.Halide
 {
     /// <summary>
@@ -36,10 +38,11 @@ namespace Ellelor.Halide
         public static string Left(string value, string delimiter)
         {
             var result = value;
+            var index = value.IndexOf(delimiter, StringComparison.Ordinal);
 
-            if (value.Contains(delimiter))
+            if (index >= 0)
             {
-                result = value.Substring(0, value.IndexOf(delimiter));
+                result = value.Substring(0, index);
             }
 
             return result;
@@ -55,10 +58,11 @@ namespace Ellelor.Halide
         public static string Right(string value, string delimiter)
         {
             var result = "";
+            var index = value.IndexOf(delimiter, StringComparison.Ordinal);
 
-            if (value.Contains(delimiter))
+            if (index >= 0)
             {
-                result = value.Substring(value.IndexOf(delimiter) + delimiter.Length);
+                result = value.Substring(index + delimiter.Length);
             }
 
             return result;
