@@ -154,10 +154,10 @@ namespace Ellelor.Halide
                 }
                 else if (_queryItem.DataType == "date")
                 {
-                    // This cast requires a DateTimeOffset; a DateTime or a string throws an
+                    // A DateTime is taken as a DateTimeOffset by its Kind; a string throws an
                     // InvalidCastException. The "o" format writes a round-trip ISO 8601 string,
                     // for example 2020-01-02T03:04:05.0000000+00:00.
-                    valueS = "'" + ((DateTimeOffset)value).ToString("o").SqlSanitize() + "'";
+                    valueS = "'" + (value is DateTime dateTime ? (DateTimeOffset)dateTime : (DateTimeOffset)value).ToString("o").SqlSanitize() + "'";
                 }
                 else if (_queryItem.DataType == "bool")
                 {
@@ -483,9 +483,9 @@ namespace Ellelor.Halide
         /// <returns></returns>
         public DsQuery GreaterThan(object value)
         {
-            // A value that Identify.IsNumeric rejects is replaced by 0 rather than written in
-            // quoted form.
-            _query += "> " + (Identify.IsNumeric(value.ToString()) ? ProcessValue(value) : "0");
+            // On a text, guid or date field the value is formatted by ProcessValue; on any other
+            // field a value that Identify.IsNumeric rejects is replaced by 0.
+            _query += "> " + (Identify.IsNumeric(value.ToString()) || _queryItem?.DataType is "text" or "guid" or "date" ? ProcessValue(value) : "0");
 
             return this;
         }
@@ -498,8 +498,9 @@ namespace Ellelor.Halide
         /// <returns></returns>
         public DsQuery LessThan(object value)
         {
-            // Same rule as GreaterThan: a non-numeric value becomes 0.
-            _query += "< " + (Identify.IsNumeric(value.ToString()) ? ProcessValue(value) : "0");
+            // Same rule as GreaterThan: a non-numeric value becomes 0 unless the field is text,
+            // guid or date.
+            _query += "< " + (Identify.IsNumeric(value.ToString()) || _queryItem?.DataType is "text" or "guid" or "date" ? ProcessValue(value) : "0");
 
             return this;
         }

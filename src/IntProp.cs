@@ -76,9 +76,8 @@ namespace Ellelor.Halide
             {
                 ClearTypeBooleans();
                 IsInt = true;
-                // Convert.ToInt32 turns a null value into 0, so setting null stores 0 instead of
-                // null.
-                Data = Convert.ToInt32(value);
+                // A null value is stored as null, so Value reads null again.
+                Data = value;
             }
         }
 

@@ -93,9 +93,8 @@ namespace Ellelor.Halide
             {
                 ClearTypeBooleans();
                 IsLong = true;
-                // Convert.ToInt64 turns null into 0, so Value = null stores 0 and marks the
-                // property as long.
-                Data = Convert.ToInt64(value);
+                // A null value is stored as null, so Value reads null again.
+                Data = value;
             }
         }
 

@@ -83,6 +83,19 @@ namespace Ellelor.Halide.Tests
 
 
         [Fact]
+        public void DateAndTextRangesKeepTheirValues()
+        {
+            var q = new DsQuery(new DataStore())
+                .DateField("When").GreaterThan(new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc))
+                .And().DateField("When").LessThan(new DateTimeOffset(2021, 1, 2, 3, 4, 5, TimeSpan.Zero))
+                .And().TextField("Name").GreaterThan("m");
+
+            Assert.Equal("[When__s].[date_value] > '2020-01-02T03:04:05.0000000+00:00'"
+                + " AND [When__s].[date_value] < '2021-01-02T03:04:05.0000000+00:00' AND [Name__s].[text_value] > 'm'", q.WhereClause);
+        }
+
+
+        [Fact]
         public void NullParentIsTestedWithIsNull()
         {
             var q = new DsQuery(new DataStore()).ParentIs(null).And().ParentIsNot(null);

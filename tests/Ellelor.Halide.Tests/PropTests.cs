@@ -67,6 +67,17 @@ namespace Ellelor.Halide.Tests
 
 
         [Fact]
+        public void NumberSetToNullReadsNull()
+        {
+            var i = new IntProp("Age", 1) { Value = null };
+            var l = new LongProp("Views", 1L) { Value = null };
+
+            Assert.Null(i.Value);
+            Assert.Null(l.Value);
+        }
+
+
+        [Fact]
         public void BoolPropReadsTextData()
         {
             Assert.True(new BoolProp { Data = "-1" }.Value);
