@@ -115,27 +115,26 @@ namespace Ellelor.Halide
         /// <returns></returns>
         public static string DeleteUrlParameter(this string urlParameterString, string urlParam)
         {
-            var url = urlParameterString;
-            var t = "";
+            var result = "";
 
-            if (url.Length > 0)
+            if (urlParameterString.Length > 0)
             {
-                string[] pis = url.Split('&');
+                string[] pairs = urlParameterString.Split('&');
 
-                for (int i = 0; i < pis.Length; i++)
+                for (int i = 0; i < pairs.Length; i++)
                 {
                     // Parameter names are matched by an exact, case-sensitive "name=" prefix; a
                     // bare "name" with no '=' is kept.
-                    if (!pis[i].StartsWith(urlParam + "="))
+                    if (!pairs[i].StartsWith(urlParam + "="))
                     {
-                        t += "&" + pis[i];
+                        result += "&" + pairs[i];
                     }
                 }
 
-                t = t.TrimStart('&');
+                result = result.TrimStart('&');
             }
 
-            return t;
+            return result;
         }
 
 
@@ -160,41 +159,40 @@ namespace Ellelor.Halide
         /// <returns></returns>
         public static string SetUrlParameterValue(this string urlParameterString, string urlParam, string value)
         {
-            var url = urlParameterString;
-            var t = "";
+            var result = "";
 
-            if (url.Length > 0)
+            if (urlParameterString.Length > 0)
             {
-                string[] pis = url.Split('&');
+                string[] pairs = urlParameterString.Split('&');
                 bool found = false;
 
-                for (int i = 0; i < pis.Length; i++)
+                for (int i = 0; i < pairs.Length; i++)
                 {
                     // Only the first match is replaced; later duplicates are kept unchanged.
-                    if (pis[i].StartsWith(urlParam + "=") && !found)
+                    if (pairs[i].StartsWith(urlParam + "=") && !found)
                     {
                         found = true;
                         // UrlEncode leaves apostrophes unencoded, so they are encoded by hand to
                         // keep the value safe inside quoted HTML attributes.
-                        pis[i] = urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+                        pairs[i] = urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
                     }
 
-                    t += "&" + pis[i];
+                    result += "&" + pairs[i];
                 }
 
                 if (!found)
                 {
-                    t += "&" + urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+                    result += "&" + urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
                 }
 
-                t = t.TrimStart('&');
+                result = result.TrimStart('&');
             }
             else
             {
-                t = urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
+                result = urlParam + "=" + System.Web.HttpUtility.UrlEncode(value).Replace("'", "%27");
             }
             
-            return t;
+            return result;
         }
 
 
@@ -226,11 +224,11 @@ namespace Ellelor.Halide
             {
                 // Strings.Left and Right split at the first '?'; a URL that ends with a lone "?"
                 // gives an empty parameter string, which SetUrlParameterValue starts anew.
-                var urlP = Strings.Right(URL, "?");
+                var query = Strings.Right(URL, "?");
                 url = Strings.Left(URL, "?");
 
-                urlP = urlP.SetUrlParameterValue(parameter, value);
-                url += "?" + urlP;
+                query = query.SetUrlParameterValue(parameter, value);
+                url += "?" + query;
             }
             else
             {
@@ -253,11 +251,11 @@ namespace Ellelor.Halide
 
             if (URL.Contains("?"))
             {
-                var urlP = Strings.Right(URL, "?");
+                var query = Strings.Right(URL, "?");
                 url = Strings.Left(URL, "?");
 
-                urlP = urlP.DeleteUrlParameter(parameter);
-                url += urlP.HasValue() ? "?" + urlP : "";
+                query = query.DeleteUrlParameter(parameter);
+                url += query.HasValue() ? "?" + query : "";
             }
 
             return url;
@@ -273,10 +271,10 @@ namespace Ellelor.Halide
         public static string StaticFile(string contentPath, HttpContext ctx, ICacheService CacheService, bool minify = false, string urlParam = "_hcb")
         {
             string file = contentPath.RemoveQueryString();
-            string fileSize = Storage.MakeCacheBuster(file, ctx, "");
+            string cacheBuster = Storage.MakeCacheBuster(file, ctx, "");
             // If the path already has a query the buster is added with '&', otherwise with '?'.
             // For example "a.js?v=1" becomes "a.js?v=1&_hcb=<buster>".
-            string urlParams = contentPath.QueryString().AddUrlParamPrefix() + (contentPath.QueryString().Contains("?") ? "&" : "?") + urlParam + "=" + fileSize;
+            string urlParams = contentPath.QueryString().AddUrlParamPrefix() + (contentPath.QueryString().Contains("?") ? "&" : "?") + urlParam + "=" + cacheBuster;
 
             if (minify && (file.EndsWith(".js") || file.EndsWith(".css")))
             {
@@ -298,7 +296,7 @@ namespace Ellelor.Halide
                 bool isNew = true;
 
                 // File was previously minified from the current version
-                if (Storage.WebFileExists(minFile, ctx, false) && CacheService.Exists(key) && CacheService.Value<string>(key) == fileSize)
+                if (Storage.WebFileExists(minFile, ctx, false) && CacheService.Exists(key) && CacheService.Value<string>(key) == cacheBuster)
                 {
                     isNew = false;
                     file = minFile;
@@ -331,7 +329,7 @@ namespace Ellelor.Halide
                     try
                     {
                         Storage.WriteWebFile(minFile, content, ctx, false);
-                        CacheService.AddPermanent(key, fileSize);
+                        CacheService.AddPermanent(key, cacheBuster);
                         file = minFile;
                     }
                     catch
@@ -360,21 +358,21 @@ namespace Ellelor.Halide
             if (urlOrQueryString.HasValue() && param.HasValue())
             {
                 // Strip away everything but the URL params
-                string u = urlOrQueryString.StartsWith("?") ? urlOrQueryString.TrimStart('?') :
+                string parameters = urlOrQueryString.StartsWith("?") ? urlOrQueryString.TrimStart('?') :
                     urlOrQueryString.Contains("?") ? urlOrQueryString.QueryString(false) :
                     urlOrQueryString;
 
-                if (u.HasValue())
+                if (parameters.HasValue())
                 {
-                    var ps = u.Split('&', StringSplitOptions.RemoveEmptyEntries);
+                    var pairs = parameters.Split('&', StringSplitOptions.RemoveEmptyEntries);
 
-                    for (int i = 0; i < ps.Length; i++)
+                    for (int i = 0; i < pairs.Length; i++)
                     {
-                        if (ps[i].StartsWith(param + "="))
+                        if (pairs[i].StartsWith(param + "="))
                         {
                             found = true;
                             // Setting i past the end stops the loop at the first match.
-                            i = ps.Length;
+                            i = pairs.Length;
                         }
                     }
                 }
@@ -399,31 +397,31 @@ namespace Ellelor.Halide
             if (urlOrQueryString.HasValue() && param.HasValue() && value.HasValue())
             {
                 // Strip away everything but the URL params
-                string u = urlOrQueryString.StartsWith("?") ? urlOrQueryString.TrimStart('?') :
+                string parameters = urlOrQueryString.StartsWith("?") ? urlOrQueryString.TrimStart('?') :
                     urlOrQueryString.Contains("?") ? urlOrQueryString.QueryString(false) :
                     urlOrQueryString;
 
-                if (u.HasValue())
+                if (parameters.HasValue())
                 {
-                    var ps = u.Split('&', StringSplitOptions.RemoveEmptyEntries);
+                    var pairs = parameters.Split('&', StringSplitOptions.RemoveEmptyEntries);
 
-                    for (int i = 0; i < ps.Length; i++)
+                    for (int i = 0; i < pairs.Length; i++)
                     {
-                        if (ps[i].StartsWith(param + "="))
+                        if (pairs[i].StartsWith(param + "="))
                         {
                             // Splitting on every '=' means a value that contains '=' gives more
                             // than two parts and never matches. An empty value is always treated
                             // as absent.
-                            var pv = ps[i].Split('=', StringSplitOptions.RemoveEmptyEntries);
+                            var parts = pairs[i].Split('=', StringSplitOptions.RemoveEmptyEntries);
 
-                            if (pv != null && pv.Length == 2 && pv[1] == value)
+                            if (parts != null && parts.Length == 2 && parts[1] == value)
                             {
                                 found = true;
                             }
 
                             // Only the first parameter with this name is checked; later duplicates
                             // are ignored.
-                            i = ps.Length;
+                            i = pairs.Length;
                         }
                     }
                 }
