@@ -117,8 +117,7 @@ namespace Ellelor.Halide
                 {
                     // The type is lower-cased here because ProcessValue and the joined table name
                     // both compare against lower-case names.
-                    var queryItem = new DsQueryItem { PropertyName = propertyName, DataType = table.ToLower() };
-                    Fields.Add(queryItem);
+                    Fields.Add(new DsQueryItem { PropertyName = propertyName, DataType = table.ToLower() });
                 }
 
                 _queryItem = Fields.First(f => f.PropertyName == propertyName);
@@ -213,7 +212,7 @@ namespace Ellelor.Halide
         {
             if (objectTypeNames.HasValue())
             {
-                string importS = "";
+                string quotedNames = "";
                 string[] values = objectTypeNames.Split(",", StringSplitOptions.RemoveEmptyEntries);
 
                 if (values != null && values.Length > 0)
@@ -227,10 +226,10 @@ namespace Ellelor.Halide
                     {
                         foreach (var s in values)
                         {
-                            importS += (importS.HasValue() ? "," : "") + "'" + s.SqlSanitize() + "'";
+                            quotedNames += (quotedNames.HasValue() ? "," : "") + "'" + s.SqlSanitize() + "'";
                         }
 
-                        _query += "ot.[object_type] IN (" + importS + ")";
+                        _query += "ot.[object_type] IN (" + quotedNames + ")";
                     }
                 }
             }
