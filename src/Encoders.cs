@@ -51,8 +51,8 @@ namespace Ellelor.Halide
             if (input.HasValue())
             {
                 // A malformed input throws a FormatException; only null or empty input returns "".
-                var encoded = Convert.FromBase64String(input);
-                output = Encoding.UTF8.GetString(encoded);
+                var bytes = Convert.FromBase64String(input);
+                output = Encoding.UTF8.GetString(bytes);
             }
 
             return output;
@@ -133,27 +133,27 @@ namespace Ellelor.Halide
 
             if (input.HasValue())
             {
-                string url = input;
-                url = url.Replace('-', '+'); // 62nd char of encoding
-                url = url.Replace('_', '/'); // 63rd char of encoding
+                string base64 = input;
+                base64 = base64.Replace('-', '+'); // 62nd char of encoding
+                base64 = base64.Replace('_', '/'); // 63rd char of encoding
 
                 // The removed padding is restored from the length: 22 characters leave remainder
                 // 2, so "==" is added to make 24. A remainder of 1 cannot come from valid Base64.
-                switch (url.Length % 4) // Pad with trailing '='s
+                switch (base64.Length % 4) // Pad with trailing '='s
                 {
                     case 0:
                         break; // No pad chars in this case
                     case 2:
-                        url += "==";
+                        base64 += "==";
                         break; // Two pad chars
                     case 3:
-                        url += "=";
+                        base64 += "=";
                         break;  // One pad char
                     default:
                         throw new ArgumentOutOfRangeException("input", "Halide.Core.Secrets Error: Invalid Base64Url encoding");
                 }
 
-                output = Convert.FromBase64String(url);
+                output = Convert.FromBase64String(base64);
             }
 
             return output;
@@ -171,9 +171,9 @@ namespace Ellelor.Halide
 
             if (input.HasValue())
             {
-                var encoded = Base64UrlDecodeToBytes(input);
+                var bytes = Base64UrlDecodeToBytes(input);
                 // Invalid input throws from the decode step instead of returning an empty string.
-                output = Encoding.UTF8.GetString(encoded);
+                output = Encoding.UTF8.GetString(bytes);
             }
 
             return output;
