@@ -10,8 +10,8 @@ namespace Ellelor.Carbide
         /// <summary>
         /// Verifies if an HTTP cookie exists 
         /// </summary>
-        /// <param name="context">The current HttpContxt</param>
-        /// <param name="CookieName">Name of the cookie to find.</param>
+        /// <param name="context">The current HttpContext</param>
+        /// <param name="cookieName">Name of the cookie to find.</param>
         public static bool CookieExists( this HttpContext context, string cookieName )
         {
             return context.Request.Cookies.ContainsKey( cookieName );
@@ -22,8 +22,8 @@ namespace Ellelor.Carbide
         /// <summary> 
         /// Gets the value of an HTTP cookie
         /// </summary>
-        /// <param name="context">The current HttpContxt</param>
-        /// <param name="CookieName">Name of the cookie to get.</param>
+        /// <param name="context">The current HttpContext</param>
+        /// <param name="cookieName">Name of the cookie to get.</param>
         public static string GetCookie( this HttpContext context, string cookieName )
         {
             // A missing cookie yields null from the indexer, so callers get an empty string rather
